@@ -66,10 +66,8 @@ namespace ScriptCompiler
 				{
 					text = text + "\r\nLine: " + result.Errors[x].Line.ToString() + " - " + 
 					result.Errors[x].ErrorText;
-					// The whole generated source is appended once per error, so three errors print
-					// it three times.
-					text = text + "\r\n" + code;
 				}
+				text = text + "\r\n" + code;
 				Console.Out.Write(text);
 				return false ;
 			}
