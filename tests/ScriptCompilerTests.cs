@@ -63,7 +63,7 @@ namespace ScriptCompiler.Tests
 		[Fact]
 		public void MissingPathOrOtherExtensionRunsNothing()
 		{
-			Assert.Equal("Press ENTER to quit\n", Run("\"" + Path.Combine(Path.GetTempPath(), "missing.scs") + "\""));
+			Assert.Equal("Press ENTER to quit\n", Run("missing.scs"));
 			Assert.Equal("Press ENTER to quit\n", Run(Script("other.txt", "Console.WriteLine(\"ran\");")));
 			Assert.Equal("", Run(""));
 		}
