@@ -60,8 +60,7 @@ namespace ScriptCompiler
 
 			if(result.Errors.HasErrors)
 			{
-				string text = "";
-				text = result.Errors.Count.ToString() + " Errors:" ;
+				string text = result.Errors.Count.ToString() + " Errors:" ;
 				for (int x = 0; x < result.Errors.Count; x++)
 				{
 					text = text + "\r\nLine: " + result.Errors[x].Line.ToString() + " - " + 
